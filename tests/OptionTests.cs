@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
+using System.Threading;
 using IBM.StaticAnalyzer.DiscoveryBase;
 using Xunit;
 
@@ -17,11 +19,11 @@ namespace DiscoveryBase.Tests
                 { "StructMemberAlignment", "8Bytes" },
                 { "ForceConformanceInForLoopScope", "False" },
                 { "DefaultCharIsUnsigned", "True" },
-                { "ForceDIncludeFiles", "stdafx.h" },
+                { "ForcedIncludeFiles", "stdafx.h" },
                 { "AdditionalOptions", "/bigobj $(NOINHERIT) /Zm200" },
             });
 
-            Assert.Equal(new[] { "/FI stdafx.h", "/J", "/TC", "/ZcForScope-", "/Zm200", "/Zp8", "/bigobj" },
+            Assert.Equal(new[] { "/FI stdafx.h", "/J", "/TC", "/Zc:forScope-", "/Zm200", "/Zp8", "/bigobj" },
                 options.OrderBy(option => option, StringComparer.Ordinal));
         }
 
@@ -34,7 +36,7 @@ namespace DiscoveryBase.Tests
                 { "StructMemberAlignment", "Default" },
                 { "ForceConformanceInForLoopScope", "True" },
                 { "DefaultCharIsUnsigned", "False" },
-                { "ForceDIncludeFiles", "" },
+                { "ForcedIncludeFiles", "" },
                 { "WarningLevel", "Level4" },
             });
 
@@ -47,6 +49,16 @@ namespace DiscoveryBase.Tests
             Assert.Equal("14.0", CPPUtils.getVersionFromPlatformToolset("v140"));
             Assert.Equal("12.0", CPPUtils.getVersionFromPlatformToolset("120"));
             Assert.Equal("14.1", CPPUtils.getVersionFromPlatformToolset("v141_xp"));
+            var culture = Thread.CurrentThread.CurrentCulture;
+            try
+            {
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("fr-FR");
+                Assert.Equal("14.2", CPPUtils.getVersionFromPlatformToolset("v142"));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
             foreach (var toolset in new[] { null, "", "vabc" })
             {
                 Assert.Null(CPPUtils.getVersionFromPlatformToolset(toolset));

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace IBM.StaticAnalyzer.DiscoveryBase
 {
@@ -24,7 +25,7 @@ namespace IBM.StaticAnalyzer.DiscoveryBase
             }
 
             double version;
-            if (double.TryParse(toolset, out version))
+            if (double.TryParse(toolset, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out version))
             {
                 return toolset;
             }

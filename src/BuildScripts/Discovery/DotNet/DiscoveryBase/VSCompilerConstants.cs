@@ -23,12 +23,12 @@ namespace IBM.StaticAnalyzer.DiscoveryBase
         public const string OPT_ZP16 = "/Zp16";
 
         public const string FORCE_CONFORMANCE_IN_FOR_LOOP_SCOPE = "ForceConformanceInForLoopScope";
-        public const string ZC_FOR_SCOPE = "/ZcForScope-";
+        public const string ZC_FOR_SCOPE = "/Zc:forScope-";
 
         public const string DEFAULT_CHAR_IS_UNSIGNED = "DefaultCharIsUnsigned";
         public const string OPT_J = "/J";
 
-        public const string FORCED_INCLUDE_FILES = "ForceDIncludeFiles";
+        public const string FORCED_INCLUDE_FILES = "ForcedIncludeFiles";
         public const string OPT_FI = "/FI ";
 
         public const string ADDITIONAL_OPTIONS = "AdditionalOptions";
