@@ -1,16 +1,10 @@
 using System.Collections.Generic;
 
-namespace IBM
+namespace IBM.StaticAnalyzer.DiscoveryBase
 {
-    namespace StaticAnalyzer
+    public interface IReader
     {
-        namespace DiscoveryBase
-        {
-            public interface IReader
-            {
-                void read();
-                List<TargetData> getData();
-            }
-        }
+        void read();
+        List<TargetData> getData();
     }
 }

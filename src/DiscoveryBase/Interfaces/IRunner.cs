@@ -1,11 +1,8 @@
-namespace DiscoveryBase
+namespace DiscoveryBase.Interfaces
 {
-    namespace Interfaces
+    public interface IRunner
     {
-        public interface IRunner
-        {
-            int run();
-            void setArgs(string[] args);
-        }
+        int run();
+        void setArgs(string[] args);
     }
 }
