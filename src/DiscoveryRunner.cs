@@ -49,18 +49,18 @@ namespace IBM.StaticAnalyzer.DiscoveryBase
             m_data = new List<TargetData>();
         }
 
-        protected abstract void read_();
+        protected abstract void read();
 
         void IReader.read()
         {
-            read_();
+            read();
         }
 
         List<TargetData> IReader.getData()
         {
             if (m_data.Count == 0)
             {
-                read_();
+                read();
             }
 
             return m_data;
@@ -82,7 +82,7 @@ namespace IBM.StaticAnalyzer.DiscoveryBase
             m_assembly = assembly;
         }
 
-        protected override void read_()
+        protected override void read()
         {
             TargetData target = new TargetData(m_assembly);
             if (loadAssembly() == 0)
@@ -146,11 +146,11 @@ namespace IBM.StaticAnalyzer.DiscoveryBase
             m_provider = provider;
         }
 
-        protected override void read_()
+        protected override void read()
         {
             if (m_provider.isManaged())
             {
-                base.read_();
+                base.read();
                 return;
             }
 
@@ -176,7 +176,7 @@ namespace IBM.StaticAnalyzer.DiscoveryBase
             m_provider = provider;
         }
 
-        protected override void read_()
+        protected override void read()
         {
             if (m_provider.isValidProject())
             {
@@ -203,7 +203,7 @@ namespace IBM.StaticAnalyzer.DiscoveryBase
             m_factory = factory;
         }
 
-        protected override void read_()
+        protected override void read()
         {
             readProjects(m_provider.getProjects());
             readProjects(m_provider.getWebSites());
@@ -243,7 +243,7 @@ namespace IBM.StaticAnalyzer.DiscoveryBase
             m_provider = provider;
         }
 
-        protected override void read_()
+        protected override void read()
         {
             if (m_provider.isValidProject())
             {

@@ -26,16 +26,16 @@ namespace IBM.StaticAnalyzer.DiscoveryBase
 
         public static string convertToDelimitedString(List<string> list, string delimiter)
         {
-            var string_ = String.Empty;
+            var joined = String.Empty;
             foreach (var entry in list)
             {
                 if (!String.IsNullOrEmpty(entry))
                 {
-                    string_ += (entry + delimiter);
+                    joined += (entry + delimiter);
                 }
             }
 
-            return string_;
+            return joined;
         }
 
         public static string getInstallDir()
