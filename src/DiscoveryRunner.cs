@@ -102,7 +102,7 @@ namespace IBM.StaticAnalyzer.DiscoveryBase
         {
             try
             {
-                System.Reflection.AssemblyName assemblyName = System.Reflection.AssemblyName.GetAssemblyName(m_assembly);
+                System.Reflection.AssemblyName.GetAssemblyName(m_assembly);
             }
             catch (System.IO.FileNotFoundException)
             {

@@ -119,12 +119,7 @@ namespace IBM.StaticAnalyzer.DiscoveryBase
 
         private static List<string> getAdditionalOptions(string value)
         {
-            var options = value.Split();
-            return options.ToList();
-        }
-
-        public VSCompilerOptionsMapping()
-        {
+            return value.Split().ToList();
         }
     }
 }

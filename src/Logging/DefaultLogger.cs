@@ -77,7 +77,7 @@ namespace IBM.StaticAnalyzer.DiscoveryBase.Logging
 
         private string getTimeStamp()
         {
-            return System.DateTime.Now.ToString();
+            return DateTime.Now.ToString();
         }
 
         private void writeStartSession()

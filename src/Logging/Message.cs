@@ -31,9 +31,5 @@ namespace IBM.StaticAnalyzer.DiscoveryBase.Logging
         public static string INFO = "INFO";
         public static string WARNING = "WARNING";
         public static string ERROR = "ERROR";
-
-        public MessageType()
-        {
-        }
     }
 }

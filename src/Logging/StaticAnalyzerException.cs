@@ -2,13 +2,13 @@ using System;
 
 namespace IBM.StaticAnalyzer.DiscoveryBase.Logging
 {
-    public class StaticAnalyzerException : System.Exception
+    public class StaticAnalyzerException : Exception
     {
         public StaticAnalyzerException(string message) : base(message)
         {
         }
 
-        public StaticAnalyzerException(string message, System.Exception e) : base(message, e)
+        public StaticAnalyzerException(string message, Exception e) : base(message, e)
         {
         }
     }
